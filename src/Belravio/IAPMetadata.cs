@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+
+using Patterns.Unity;
+
+using Regulus.CustomType;
+
+namespace Belravio
+{
+    /// <summary>
+    /// LocalizedPrice holds the numeric amount; LocalizedPriceString the display text.
+    /// </summary>
+    public class IAPMetadata
+    {
+        public decimal LocalizedPrice;
+        public string LocalizedPriceString;
+        public string LocalizedTitle;
+        public string LocalizedDescription;
+        public string CurrencyCode;
+    }
+}
