@@ -130,7 +130,7 @@ public class ClearDialogController : MonoBehaviour {
     /// Needs to be called once, after SetStageInfo; it sets isAnimationPlaying, which only the
     /// OnComplete of the tween clears.
     /// </summary>
-    public void Show(DialogType dialogType, RewardBonusType rewardBonusType = RewardBonusType.None) {
+    public void Show(DialogType dialogType, RewardBonusType rewardBonusType = RewardBonusType.Nothing) {
         isAnimationPlaying = true;
 
         Layout(dialogType);

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

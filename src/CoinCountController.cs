@@ -1,5 +1,6 @@
 using UnityEngine;
 using Belravio;
+using Audio = Belravio.Audio;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine.EventSystems;

@@ -314,7 +314,7 @@ public class ItemInfoObject
     {
         // Only the stage mode of the converted level matters; the level number within the mode is
         // ignored.
-        UniRx.Tuple<StageMode, int> tuple = StageModeHelper.ConvertToLegacyLevel(level);
+        Tuple<StageMode, int> tuple = StageModeHelper.ConvertToLegacyLevel(level);
         StageMode mode = tuple.Item1;
 
         return HasAreaUnlockItem(mode);
@@ -339,7 +339,7 @@ public class ItemInfoObject
         return areaUnlockItemSet.Contains(mode);
     }
 
-    public UniRx.IObservable<StageMode> OnAreaUnlockItemChangeAsObservable()
+    public IObservable<StageMode> OnAreaUnlockItemChangeAsObservable()
     {
         // Each subscription adds a handler to the event and the handler is removed on dispose.
         return Observable.FromEvent<StageMode>(

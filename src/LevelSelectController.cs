@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 using Belravio;
+using Audio = Belravio.Audio;
 using BelravioLegacy;
 
 using fill;

@@ -24,6 +24,6 @@ public class ManagerSceneController : MonoBehaviour
 		var DURATION = 0.2f;
 		logo
 			.DOFade(1.0f, DURATION)
-			.SetEase(Ease.InCubic);
+			.SetEase(Ease.InCubic).OnComplete(SceneHelper.LoadMainScene);
 	}
 }

@@ -34,6 +34,7 @@ namespace Belravio
 		public OneSignalConfig OneSignal;
 		public FirebaseRemoteConfigConfig FirebaseRemoteConfig;
 		public UnityIAPConfig UnityIAP;
+		public PrivacySettingConfig PrivacySetting;
 
 		#region Config
 		[System.Serializable]
@@ -142,6 +143,25 @@ namespace Belravio
 			public string Name;
 			public string ProductId;
 			public IAPProductType ProductType;
+		}
+
+		[System.Serializable]
+		public class PrivacySettingConfig
+		{
+			public bool GDPREnabled;
+			public List<PrivacyTypeSetting> PrivacyTypeSettingList;
+
+			/// <summary>
+			/// These settings as JSON, for the native consent dialog.
+			/// </summary>
+			public string PrivacyJson { get { return JsonUtility.ToJson (this); } }
+		}
+
+		[System.Serializable]
+		public class PrivacyTypeSetting
+		{
+			public PrivacyType PrivacyType;
+			public List<string> PrivacyControllerClassNames;
 		}
 		#endregion
 	}

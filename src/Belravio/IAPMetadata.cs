@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 
 using Patterns.Unity;
-
-using Regulus.CustomType;
 
 namespace Belravio
 {

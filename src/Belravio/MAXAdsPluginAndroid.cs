@@ -136,7 +136,7 @@ namespace Belravio
             System.Action saveAndCallback = () => {
                 var privacySettings = new AndroidJavaClass("com.applovin.sdk.AppLovinPrivacySettings");
 				var hasUserConsent = privacySettings.CallStatic<bool>("hasUserConsent", MAXAdsAndroidHelper.GetCurrentActivity());
-                var privacyStatus = hasUserConsent ? PrivacyStatus.AllowPersonalizedAd : PrivacyStatus.DisablePersonalizedAd;
+                var privacyStatus = hasUserConsent ? PrivacyStatus.Allowed : PrivacyStatus.Rejected;
 
                 // 同意結果を保持しておく
                 var sharedPreference = getSharedPreference();

@@ -17,7 +17,7 @@ namespace fill
         /// <summary>
         /// Keeps the RGB and forces alpha to 0.4.
         /// </summary>
-        public static Color hint(Color origColor)
+        public static Color hint(this Color origColor)
         {
             return new Color(origColor.r, origColor.g, origColor.b, 0.4f);
         }

@@ -78,7 +78,7 @@ namespace fill
 		{
 			PanelColor = ColorUtil.GetRandomColor();
 
-			var gameManager = GameManager.instance;
+			var gameManager = GameManager.Instance;
 
 			playingTime.Reset();
 
@@ -348,8 +348,8 @@ namespace fill
 			// Example: with base 5, stages 1, 6, 11 get the Reward dialog and the rest NewRecord.
 			// The base is kept at least 1 so the modulo never divides by zero.
 			return (playStageNumber - 1) % firstStageNumberFromRemoteConfig == 0
-				? ClearDialogController.DialogType.Reward
-				: ClearDialogController.DialogType.NewRecord
+				? ClearDialogController.DialogType.NextAndBonusButton
+				: ClearDialogController.DialogType.NextButtonOnly
 			;
 		}
 

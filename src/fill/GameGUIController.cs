@@ -1,6 +1,7 @@
 using System;
 using LitJson;
 using Belravio;
+using Belravio.Audio;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

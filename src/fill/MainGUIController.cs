@@ -124,6 +124,7 @@ namespace fill
 				}
 				ConfigureSound();
 			}
+			DailyBonusCommand.Execute();
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Linq;
 
 using Belravio;
+using Audio = Belravio.Audio;
 using BelravioLegacy;
 
 namespace fill

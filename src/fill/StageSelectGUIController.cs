@@ -1,4 +1,5 @@
 using Belravio;
+using Audio = Belravio.Audio;
 using BelravioLegacy;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,15 @@
+namespace Belravio
+{
+	public enum AdType
+	{
+		BannerView,
+		Interstitial,
+		RewardBasedVideo,
+	}
+
+	public enum BannerAdPosition
+	{
+		Top,
+		Bottom,
+	}
+}

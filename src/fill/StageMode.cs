@@ -1,0 +1,10 @@
+namespace fill
+{
+    public enum StageMode
+    {
+        Beginner,
+        Expert,
+        Professional,
+        Master,
+    }
+}
