@@ -17,11 +17,13 @@ namespace Player
         public const string Help = @"commands:
   tap NAME          tap the button named NAME (or showing the text NAME); NAME#k: the k-th such button, PARENT/NAME: one under PARENT
   touch C R         touch the puzzle cell at column C, row R (from 1; row 1 is the top row) and lift the finger
+  touch C R C R     hold a finger on the first cell, put a second finger on the other, lift both
   drag C R C R ...  put a finger on the first cell, slide it through the next ones (straight runs between them filled in), lift
   wait S            let S seconds pass (30 frames a second)
   pause | resume    send the app to the background / bring it back
   back              press the back key (Escape)
   screen            print the screen: objects with their ""texts"", [buttons] ((off): not interactable), <images>, the puzzle
+  screen colors     the same with the colour (#RRGGBB) of each text, button and image
   log               print the log lines since the last 'log': sounds, analytics, ads, alerts
   quit              end";
         const int Width = 110;
@@ -65,7 +67,7 @@ namespace Player
                 {
                     case "quit": return false;
                     case "help": o.WriteLine(Help); return true;
-                    case "screen": Screen(); return true;
+                    case "screen": colors = arg.Equals("colors", StringComparison.OrdinalIgnoreCase); Screen(); return true;
                     case "log": Log(); return true;
                     case "tap": Tap(arg); break;
                     case "touch": Drag(Nums(a, "touch C R"), 2); break;
@@ -137,6 +139,22 @@ namespace Player
             var ps = Panels();
             if (ps.Count == 0 || Camera.main == null) { o.WriteLine("no puzzle on screen"); return; }
             int rows = ps.Max(Y) + 1;
+            Touch At(int finger, int c, int r, TouchPhase phase)
+            {
+                var at = Camera.main.WorldToScreenPoint(new Vector3(c - 0.5f, rows - r + 0.5f, 0f)); // the middle of the cell
+                return new Touch { fingerId = finger, position = new Vector2(at.x, at.y), phase = phase };
+            }
+            if (min == 2 && n.Length == 4) // touch C R C R: a finger held on the first cell, a second finger put on the other
+            {
+                foreach (var f in new[] { new[] { At(0, n[0], n[1], TouchPhase.Began) }, new[] { At(0, n[0], n[1], TouchPhase.Stationary), At(1, n[2], n[3], TouchPhase.Began) },
+                    new[] { At(0, n[0], n[1], TouchPhase.Ended), At(1, n[2], n[3], TouchPhase.Ended) } })
+                {
+                    Engine.SetTouches(f);
+                    Engine.Step();
+                }
+                o.WriteLine($"touched ({n[0]},{n[1]}), a second finger ({n[2]},{n[3]})");
+                return;
+            }
             var cells = new List<(int c, int r)> { (n[0], n[1]) };
             for (int i = 2; i < n.Length; i += 2)
             {
@@ -147,9 +165,8 @@ namespace Player
             for (int i = 0; i <= cells.Count; i++)
             {
                 var (c, r) = cells[Math.Min(i, cells.Count - 1)];
-                var at = Camera.main.WorldToScreenPoint(new Vector3(c - 1, rows - r, 0f));
                 var phase = i == 0 ? TouchPhase.Began : i == cells.Count ? TouchPhase.Ended : TouchPhase.Moved;
-                Engine.SetTouches(new Touch { fingerId = 0, position = new Vector2(at.x, at.y), phase = phase });
+                Engine.SetTouches(At(0, c, r, phase));
                 Engine.Step();
             }
             o.WriteLine((min == 2 ? "touched " : "dragged ") + string.Join(" ", cells.Select(x => $"({x.c},{x.r})")));
@@ -185,6 +202,14 @@ namespace Player
                     var p = ps.FirstOrDefault(q => X(q) == c - 1 && Y(q) == h - r);
                     return p == null ? "  . " : $"{p.OrderNum,3}{(On(p, "objDraw") ? '*' : On(p, "objHintContainer") ? '+' : ' ')}";
                 })));
+            // Each hint connector shown (HintRoute), as its panel > the panel on the side it leads to.
+            var joins = ps.Where(p => On(p, "objHintRouteContainer")).OrderBy(p => p.OrderNum).Select(p =>
+            {
+                var at = ((GameObject)typeof(Panel).GetField("objHintRouteContainer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p)).transform.localPosition;
+                var q = ps.FirstOrDefault(n => at.y != 0 ? X(n) == X(p) && Y(n) == Y(p) + Math.Sign(at.y) : Y(n) == Y(p) && X(n) == X(p) + Math.Sign(at.x));
+                return $"{p.OrderNum}>{q?.OrderNum}";
+            }).ToList();
+            if (joins.Count > 0) o.WriteLine("hint joins: " + string.Join(" ", joins));
         }
 
         // An active object as text: [button and what it shows], "text", <image>, or Name(...) / Name: with its children.
@@ -197,12 +222,13 @@ namespace Player
             var button = go.GetComponent<Button>();
             var text = go.GetComponent<Text>();
             var image = go.GetComponent<Image>();
+            var hue = colors && image != null ? " " + Hex(image.color) : "";
             if (button != null)
-                res.Add($"[{Name(go)}{(button.interactable ? "" : " (off)")}{string.Concat(kids.SelectMany(k => k).Select(x => " " + x.Trim()))}]");
+                res.Add($"[{Name(go)}{hue}{(button.interactable ? "" : " (off)")}{string.Concat(kids.SelectMany(k => k).Select(x => " " + x.Trim()))}]");
             else if (text != null && text.text != "")
-                res.Add($"\"{text.text.Replace("\n", " ")}\"");
+                res.Add($"\"{text.text.Replace("\n", " ")}\"" + (colors ? " " + Hex(text.color) : ""));
             else if (kids.Count == 0 && image != null && image.enabled)
-                res.Add($"<{Name(go)}>");
+                res.Add($"<{Name(go)}{hue}{Spot(t)}>");
             if (button != null || text != null || kids.Count == 0) return res;
             string cur = null, last = null;
             int rep = 0;
@@ -232,6 +258,14 @@ namespace Player
             if (res.Count == 1 && !multi) return new List<string> { $"{Name(go)}({res[0]})" };
             return res.Select(x => "  " + x).Prepend(Name(go) + ":").ToList();
         }
+
+        // A FingerIcon's icon: " at " and the spot it points at (AtHint, AtCoins), found by position.
+        static string Spot(Transform t) => t.parent?.GetComponent<FingerIcon>() is FingerIcon f ? string.Concat(typeof(FingerIcon).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Select(x => x.GetValue(f) as Transform).Where(s => s != null && s.position == t.position).Select(s => " at " + s.name).Take(1)) : "";
+
+        static bool colors;
+
+        static string Hex(Color c) => "#" + string.Concat(new[] { c.r, c.g, c.b }.Concat(c.a < 1f ? new[] { c.a } : new float[0]).Select(v => Mathf.RoundToInt(v * 255).ToString("X2")));
 
         static List<Panel> Panels() => Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Panel>()).Where(p => p != null).ToList();
 

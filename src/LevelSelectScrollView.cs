@@ -50,8 +50,8 @@ public class LevelSelectScrollView : MonoBehaviour
     }
 
     /// <summary>
-    /// On resume the lock state is refreshed, since unlocks may have changed while paused. This
-    /// check omits AnyStageClear, unlike Start.
+    /// On resume the lock state is refreshed, since unlocks may have changed while paused. It uses
+    /// the same check as Start.
     /// </summary>
     private void OnApplicationPause(bool pauseStatus)
     {
@@ -73,7 +73,8 @@ public class LevelSelectScrollView : MonoBehaviour
         {
             int level = i + 1;
             bool isUnlock = stageClearInfo.IsLevelUnlock(level) ||
-                    itemInfoObject.HasUnlockItem(level);
+                    itemInfoObject.HasUnlockItem(level) ||
+                    stageClearInfo.AnyStageClear(level);
             var levelSelectButton = levelSelectButtons[i];
             levelSelectButton.SetLock(!isUnlock);
         }

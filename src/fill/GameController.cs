@@ -462,17 +462,20 @@ namespace fill
 				return;
 			}
 
+			// The SDK reports a show or click after VisitNext has moved on, so the cleared stage is
+			// read now.
+			var level = GameManager.Instance.PlayStageLevel;
+			var stage = GameManager.Instance.PlayStageNumber;
 			// Drops the handlers from the last interstitial so each show is logged once.
 			stageClearDisposable.Clear();
 			// mopub: ads.impressions
 			ObservableMoPub.OnInterstitialShownAsObservable()
 				.Subscribe(adUnitId => {
 					// interstitial stage clear show
-					var gameManager = GameManager.Instance;
 					AnalyticsWrapper.LogAdEvent(
 						AnalyticsWrapper.AdEventName.ad_show_interstitial_stage_clear,
-						gameManager.PlayStageLevel,
-						gameManager.PlayStageNumber
+						level,
+						stage
 					);
 				}).AddTo(stageClearDisposable)
 			;
@@ -480,11 +483,10 @@ namespace fill
 			ObservableMoPub.OnInterstitialClickedAsObservable()
 				.Subscribe(adUnitId => {
 					// interstitial stage clear click
-					var gameManager = GameManager.Instance;
 					AnalyticsWrapper.LogAdEvent(
 						AnalyticsWrapper.AdEventName.ad_click_interstitial_stage_clear,
-						gameManager.PlayStageLevel,
-						gameManager.PlayStageNumber
+						level,
+						stage
 					);
 				}).AddTo(stageClearDisposable)
 			;

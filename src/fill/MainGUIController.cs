@@ -68,6 +68,8 @@ namespace fill
 
 			if (isSupportHapticFeedback)
 			{
+				// 保存された設定に合わせた見た目で始める
+				if (!PreferenceManager.EnableHapticFeedback) { buttonHapticFeedback.ToggleState(); }
 				// OnClickで効果音の再生とハプティックフィードバックのON/OFF・文字色切替を行う
 				buttonHapticFeedback.OnClickAsObservable().Subscribe(_ => {
 					MainGUIController.PlaySoundEffectSafe(SE.se_select);

@@ -1,4 +1,4 @@
-// Stand-in for the Haptic plugin: support comes from env HAPTIC_SUPPORTED ("1"/"true"; a desktop has none by default); Generate writes to the log.
+// Stand-in for the Haptic plugin: support comes from env HAPTIC_SUPPORTED ("1"/"true"; a desktop has none by default); Generate writes to the log where the device has haptics.
 using System;
 using UnityEngine;
 
@@ -14,6 +14,6 @@ namespace Haptic
             return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
         }
 
-        public static void Generate(FeedBackType type) => Engine.Write("[haptic] " + type);
+        public static void Generate(FeedBackType type) { if (IsSupported()) Engine.Write("[haptic] " + type); }
     }
 }

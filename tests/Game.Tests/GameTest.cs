@@ -21,6 +21,7 @@ namespace Game.Tests
         protected GameTest()
         {
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsPath);
+            ResetStatics();
         }
 
         // A new launch of the app on the same save: the game's statics as a new process has them, then the host's start.
@@ -43,6 +44,8 @@ namespace Game.Tests
 
         // Every static field of the game's types with the value its initializer gave (read before any test runs).
         static readonly List<(FieldInfo field, object initial, object[] items)> statics = ReadStatics();
+
+        static GameTest() { } // so the statics are read before any test's own code runs
 
         static List<(FieldInfo, object, object[])> ReadStatics()
         {

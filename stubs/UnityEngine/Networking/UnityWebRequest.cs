@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest (GET over HttpClient, completing on a background task) and its download handler.
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest (GET over HttpClient on a background task; the frame that polls it waits for the answer, so it ends on the frame clock; logged "[web] ...") and its download handler.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -20,6 +20,20 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
+        internal Task task;
+
+        public override bool isDone
+        {
+            get
+            {
+                if (base.isDone) return true;
+                task.Wait();
+                base.isDone = true;
+                var r = webRequest;
+                Engine.Write($"[web] {r.method} {r.url}: " + (r.isNetworkError ? "network error: " + r.error : r.responseCode + (r.error != null ? " " + r.error : "")));
+                return true;
+            }
+        }
     }
 
     public class UnityWebRequest : IDisposable
@@ -47,7 +61,8 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
-            Task.Run(async () =>
+            Engine.Write($"[web] {method} {url}");
+            op.task = Task.Run(async () =>
             {
                 try
                 {
@@ -65,7 +80,6 @@ namespace UnityEngine.Networking
                     err = e is TaskCanceledException ? "Request timeout" : e.GetBaseException().Message;
                 }
                 done = true;
-                op.isDone = true;
             });
             return op;
         }
