@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,23 @@ namespace Game.Tests
         }
 
         protected static string LogText => string.Join("\n", Engine.Log);
+
+        // Stage 1-1:  11 10  9 / 12  7  8 / 5  6  1 / 4  3  2 (columns 1-3, rows 1-4 from the top)
+        protected const string SolveStage1_1 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2";
+        protected const string SolveStage1_2 = "drag 3 1 1 1 1 2 3 2 3 4 2 4 2 3 1 3 1 4";
+
+        // From the title: level 1, then the stage, waited until it is in play.
+        protected static string[] ToStage(int stage) => new[] { "wait 3", "tap Start", "wait 1", "tap Level 1", "wait 1", $"tap {stage}", "wait 2" };
+
+        // The drag through every cell of the puzzle on the last screen shown, in the order its numbers give (the format of Host.Screen).
+        protected static string Solve(string screen)
+        {
+            var rows = screen.Substring(screen.LastIndexOf("puzzle:")).Split('\n').Skip(2)
+                .Select(l => Regex.Match(l, @"^\s*(\d+)\s(.*)$")).TakeWhile(m => m.Success).ToList();
+            var cells = rows.SelectMany(m => Regex.Matches(m.Groups[2].Value, @"(\d+|\.)[*+ ]?\s*").Select((c, i) => (n: c.Groups[1].Value, col: i + 1, row: int.Parse(m.Groups[1].Value))))
+                .Where(c => c.n != ".").OrderBy(c => int.Parse(c.n));
+            return "drag " + string.Join(" ", cells.Select(c => $"{c.col} {c.row}"));
+        }
 
         // Every static field of the game's types with the value its initializer gave (read before any test runs).
         static readonly List<(FieldInfo field, object initial, object[] items)> statics = ReadStatics();

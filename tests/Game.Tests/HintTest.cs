@@ -8,14 +8,11 @@ namespace Game.Tests
 {
     public class HintTest : GameTest
     {
-        static readonly string[] Stage1 = { "wait 3", "tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2" };
-        const string Solve1 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2", Solve2 = "drag 3 1 1 1 1 2 3 2 3 4 2 4 2 3 1 3 1 4";
-
         [Fact]
         public void NewUserGetsFreeHintThenPaysCoinsUntilStageHasNoHintLeft()
         {
             // Stage 1-1 cleared with its roulette (250 coins); 1-2 has 12 panels: (12 - 1) / 5 = 2 hints.
-            var next = Launch(Stage1.Concat(new[] { Solve1, "wait 2", "tap Bonus", "wait 6", "tap Exit", "tap Next", "wait 2", "log", "screen" }).ToArray());
+            var next = Launch(ToStage(1).Concat(new[] { SolveStage1_1, "wait 2", "tap Bonus", "wait 6", "tap Exit", "tap Next", "wait 2", "log", "screen" }).ToArray());
             Assert.Contains("HUD(\"Level 1 - 2\" [Menu] [Coins <CoinIcon> \"250\"] [Hint <HintIcon> <Badge> \"FREE\"])", next);
 
             var free = Run("tap Hint", "wait 1", "screen", "log");
@@ -35,7 +32,7 @@ namespace Game.Tests
             Assert.Equal("[audio] se se_button_no_hint", LastLog(none));
 
             // Stage 1-3 with 50 coins: the no-coin dialog, whose OK opens the shop.
-            var dialog = Run(Solve2, "wait 2", "tap Next", "wait 2", "log", "tap Hint", "screen", "log");
+            var dialog = Run(SolveStage1_2, "wait 2", "tap Next", "wait 2", "log", "tap Hint", "screen", "log");
             Assert.Contains("InfoDialogVertical(\"Not enough coins\" [OK \"Go to Shop\"] [Cancel \"Cancel\"])", dialog);
             Assert.Empty(Marked(dialog));
             Assert.DoesNotContain("use_hint", dialog);
@@ -55,7 +52,7 @@ namespace Game.Tests
             Save(hintItems: 3, coins: 200);
             for (int stage = 1; stage <= 4; stage++) StageClearInfo.Instance.ClearStage(1, stage);
             StageClearInfo.Instance.Save();
-            var start = Launch(Stage1.Take(5).Concat(new[] { "tap 5", "wait 2", "screen" }).ToArray());
+            var start = Launch(ToStage(5).Append("screen").ToArray());
             Assert.Contains("\"Level 1 - 5\"", start);
             Assert.Contains("[Hint <HintIcon> <Badge>]", start);
 
@@ -76,7 +73,7 @@ namespace Game.Tests
         [Fact]
         public void HintCutsPathToStartAndRevealsOnePanelAtATimeWhileTouchesAreIgnored()
         {
-            var drawn = Launch(Stage1.Concat(new[] { "drag 3 3 3 4 2 4", "screen" }).ToArray());
+            var drawn = Launch(ToStage(1).Concat(new[] { "drag 3 3 3 4 2 4", "screen" }).ToArray());
             Assert.Equal(new[] { 1, 2, 3 }, Marked(drawn, '*'));
 
             // (3,2) is panel 8, next to the start panel: a touch there while the hint runs draws nothing.
@@ -93,7 +90,7 @@ namespace Game.Tests
         public void NoCoinDialogAndItsShopKeepTheGamePaused()
         {
             Save(hintItems: 0, coins: 199);
-            var dialog = Launch(Stage1.Concat(new[] { "screen", "log", "tap Hint", "touch 3 2", "screen", "log" }).ToArray());
+            var dialog = Launch(ToStage(1).Concat(new[] { "screen", "log", "tap Hint", "touch 3 2", "screen", "log" }).ToArray());
             Assert.Contains("[Hint <CoinIcon>", dialog);
             Assert.Contains("Not enough coins", dialog);
             Assert.Contains("se se_button_no_hint", dialog);
@@ -116,9 +113,9 @@ namespace Game.Tests
         [Fact]
         public void FingerBlinksOverHintOrCoinsAfterTheWaitAndStopsOnPress()
         {
-            // Remote wait 7 s (the default): the first blink 7 s after the stage starts (5 s after Stage1 ends), then every 8.6 s.
+            // Remote wait 7 s (the default): the first blink 7 s after the stage starts (5 s after ToStage(1) ends), then every 8.6 s.
             Save(hintItems: 0, coins: 200);
-            Assert.DoesNotContain("Finger", Launch(Stage1.Concat(new[] { "wait 4.9", "screen" }).ToArray()));
+            Assert.DoesNotContain("Finger", Launch(ToStage(1).Concat(new[] { "wait 4.9", "screen" }).ToArray()));
             Assert.Contains("Finger(<FingerIcon at AtHint>)", Run("wait 0.2", "screen"));
             Assert.DoesNotContain("Finger", Run("wait 8.4", "screen"));
             Assert.Contains("Finger(<FingerIcon at AtHint>)", Run("wait 0.2", "screen"));

@@ -1,6 +1,5 @@
 // Playing: level select, stage select, tracing the path, the clear dialog and what Next, Home and the menu lead to.
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using fill;
 using Xunit;
@@ -9,26 +8,11 @@ namespace Game.Tests
 {
     public class PlayTest : GameTest
     {
-        // Stage 1-1:  11 10  9 / 12  7  8 / 5  6  1 / 4  3  2 (columns 1-3, rows 1-4 from the top)
-        const string Solve11 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2";
-        const string Solve12 = "drag 3 1 2 1 1 1 1 2 2 2 3 2 3 4 2 4 2 3 1 3 1 4";
-
-        // The statics as a new process has them before a test's setup writes the save (the base resets them only at Launch).
-
         static string Puzzle(string screen) => screen.Substring(screen.LastIndexOf("puzzle:"));
 
         // The order numbers drawn on the last puzzle shown, in order.
         static string Drawn(string screen) =>
             string.Join(" ", Regex.Matches(Puzzle(screen), @"(\d+)\*").Select(m => int.Parse(m.Groups[1].Value)).OrderBy(n => n));
-
-        // A drag through every cell of the last puzzle shown, in the order of its numbers.
-        static string Solve(string screen)
-        {
-            var cells = Puzzle(screen).Split('\n').Skip(2).Select(l => Regex.Match(l, @"^\s*(\d+) (.*)$")).TakeWhile(m => m.Success)
-                .SelectMany(m => Regex.Matches(m.Groups[2].Value, @".{3}.?").Select((c, i) => (n: c.Value.Trim(' ', '*', '+'), col: i + 1, row: m.Groups[1].Value)))
-                .Where(c => c.n != ".").OrderBy(c => int.Parse(c.n));
-            return "drag " + string.Join(" ", cells.Select(c => $"{c.col} {c.row}"));
-        }
 
         // The stage cells of a StageSelect screen, stage 1 first.
         static string[] Cells(string screen) => Regex.Matches(screen, @"\[Stage[^\]]*\]").Select(m => m.Value).ToArray();
@@ -49,7 +33,7 @@ namespace Game.Tests
             // one wrong touch (a panel not next to the path's end), one cut back (to panel 2), then the whole path
             Assert.Equal("1 2 3 4", Drawn(Run("touch 3 4", "touch 1 1", "touch 2 4", "touch 1 4", "screen")));
             Assert.Equal("1 2", Drawn(Run("touch 3 4", "screen")));
-            var cleared = Run(Solve11, "wait 2", "screen");
+            var cleared = Run(SolveStage1_1, "wait 2", "screen");
             Assert.Contains("\"Level 1 - 1\" [Home] [Share] [Bonus <Roulette>] <Finger>", cleared); // the first stage's dialog: Next after the bonus
             Assert.Matches(@"\[audio\] play bgm_stage\d \(loop\)", LogText);
             Assert.Contains("[analytics] play_stage day=0 stage_name=1_1", LogText);
@@ -61,7 +45,7 @@ namespace Game.Tests
             Assert.Contains("screen: Game", next);
             Assert.Contains("\"Level 1 - 2\"", next);
             Assert.Equal("1", Drawn(next));
-            Assert.Contains("\"Level 1 - 2\" [Home] [Share] [Next]", Run(Solve12, "wait 2", "screen"));
+            Assert.Contains("\"Level 1 - 2\" [Home] [Share] [Next]", Run(SolveStage1_2, "wait 2", "screen"));
             Assert.Contains("clear_stage day=0 stage_name=1_2", LogText);
 
             Run("tap Home", "wait 2", "tap Leaderboard");
@@ -122,7 +106,7 @@ namespace Game.Tests
             Assert.Contains("screen: StageSelect", Run("screen"));
             Assert.Contains("\"Level 1 - 21\"", Run("tap 21", "wait 1", "screen"));
             // a cleared stage plays again; as a replay, stage 1 gets the dialog with the bonus and Next
-            var replay = Run("tap Menu", "tap SelectStage", "wait 1", "tap 1", "wait 1", Solve11, "wait 3", "screen");
+            var replay = Run("tap Menu", "tap SelectStage", "wait 1", "tap 1", "wait 1", SolveStage1_1, "wait 3", "screen");
             Assert.Contains("\"Level 1 - 1\" [Home] [Share] [Bonus", replay);
             Assert.Contains("[Next]", replay);
             Assert.DoesNotContain("<Finger>", replay);

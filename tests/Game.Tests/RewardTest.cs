@@ -8,7 +8,6 @@ namespace Game.Tests
     // The clear dialog's bonus, the roulette, the treasure box, hint-stage coins and the daily bonus.
     public class RewardTest : GameTest
     {
-        const string Stage1 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2";
         const string Stage5 = "drag 1 5 1 1 3 1 3 2 2 2 2 3 3 3 3 5 2 5 2 4";
         const string Stage10And20 = "drag 1 3 1 4 3 4 3 3 2 3 2 2 3 2 3 1 1 1 1 2";
         const string Wheel = "Wheel(Slot(\"250\") Slot(\"50\") Slot(\"1\") Slot(\"100\") Slot(\"150\") Slot(\"30\") Slot(\"1\") Slot(\"70\"))";
@@ -40,7 +39,7 @@ namespace Game.Tests
         public void FirstClearOfStage1_1SpinsTheRouletteTo250ThenRetriesByVideo()
         {
             Assert.DoesNotContain("Wheel(", Launch("wait 3", "screen"));
-            Assert.Contains("[Home] [Share] [Bonus <Roulette>] <Finger>)", Play(1, Stage1));
+            Assert.Contains("[Home] [Share] [Bonus <Roulette>] <Finger>)", Play(1, SolveStage1_1));
 
             var tapped = Run("tap Bonus", "screen");
             Assert.Contains("\"Level 1 - 1\" [Home] [Share] [Next]))", tapped);
@@ -101,9 +100,9 @@ namespace Game.Tests
         {
             Save(1);
             Launch("wait 3");
-            var clear = Play(1, Stage1);
+            var clear = Play(1, SolveStage1_1);
             // the helper hands out roulettes and boxes ten each in shuffled rounds of twenty
-            for (int i = 0; i < 20 && !clear.Contains("<TreasureBox>"); i++) clear = Run("tap Home", "wait 1") + Play(1, Stage1);
+            for (int i = 0; i < 20 && !clear.Contains("<TreasureBox>"); i++) clear = Run("tap Home", "wait 1") + Play(1, SolveStage1_1);
             Assert.Contains("[Bonus <TreasureBox> <Movie>] [Next]", clear);
 
             var shown = Run("tap Bonus", "wait 1", "screen", "log");

@@ -6,10 +6,7 @@ namespace Game.Tests
 {
     public class ShopTest : GameTest
     {
-        const string Stage1 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2";
         const string Unpaid = "[alert] Purchase Failed: The purchase could not be completed.";
-
-        static string[] ToStage1 => new[] { "tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2" };
 
         // A new user: the shop from the title (prices, discounts, an unpaid purchase refused, the movie hint), then from the game's coin counter.
         [Fact]
@@ -39,11 +36,11 @@ namespace Game.Tests
             Assert.Equal(100, ItemInfoObject.Instance.FreeCoinCount);
 
             // from the game's coin counter: the game pauses under the shop and goes on when it closes
-            Run(ToStage1);
+            Run(ToStage(1));
             var inGame = Run("tap Coins", "wait 1", "screen", "drag 3 3 3 4", "screen");
             Assert.Contains("ShopDialog:", inGame);
             Assert.DoesNotContain("2*", inGame);
-            var cleared = Run("tap Close", "wait 1", "screen", Stage1, "wait 2", "screen");
+            var cleared = Run("tap Close", "wait 1", "screen", SolveStage1_1, "wait 2", "screen");
             Assert.DoesNotContain("ShopDialog:", cleared);
             Assert.Contains("\"CLEAR!\"", cleared);
         }
@@ -91,8 +88,7 @@ namespace Game.Tests
         [Fact]
         public void NoCoinDialogShopAndMovieOutcomes()
         {
-            Launch("wait 3");
-            Run(ToStage1);
+            Launch(ToStage(1));
             var noCoin = Run("tap Hint", "wait 3", "tap Hint", "wait 1", "screen");
             Assert.Contains("\"Not enough coins\"", noCoin);
             Assert.Contains("ShopDialog:", Run("tap Go to Shop", "wait 1", "screen"));
@@ -113,7 +109,7 @@ namespace Game.Tests
             Assert.Contains("[analytics] ad_watched_reward_movie_hint day=0 stage_name=1_1", watched);
             Assert.Contains("Coins(<CoinIcon> \"100\")", watched);
 
-            var cleared = Run("tap Close", "wait 1", Stage1, "wait 2", "screen");
+            var cleared = Run("tap Close", "wait 1", SolveStage1_1, "wait 2", "screen");
             Assert.Contains("\"CLEAR!\"", cleared);
         }
 

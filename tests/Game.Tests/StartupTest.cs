@@ -1,6 +1,5 @@
 // What runs at the start (location check, ad SDK, consent, analytics) and the stage-clear interstitial's gates.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using fill;
 using UnityEngine;
@@ -12,25 +11,12 @@ namespace Game.Tests
     {
         const string Location = "[web] GET https://location-api.example";
 
-        static string[] ToStage(int stage) => new[] { "wait 3", "tap Start", "wait 1", "tap Level 1", "wait 1", $"tap {stage}", "wait 2" };
-
         static int Count(string part) => Engine.Log.Count(l => l.Contains(part));
 
         static string Shown(string stage) => "[analytics] ad_show_interstitial_stage_clear day=0 stage_name=" + stage;
 
         // Draws the stage on screen through its cells in their order, then waits out the clear.
-        string Solve()
-        {
-            var screen = Run("screen");
-            var cells = new SortedDictionary<int, string>();
-            foreach (var line in screen.Substring(screen.IndexOf("puzzle:")).Split('\n').Skip(2))
-            {
-                var t = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                for (int c = 1; c < t.Length; c++)
-                    if (t[c] != ".") cells[int.Parse(t[c].TrimEnd('*', '+'))] = $"{c} {t[0]}";
-            }
-            return Run("drag " + string.Join(" ", cells.Values), "wait 3");
-        }
+        string Solve() => Run(Solve(Run("screen")), "wait 3");
 
         // A save with stages 1..cleared of level 1 cleared.
         void Seed(int cleared, bool removeAds = false)

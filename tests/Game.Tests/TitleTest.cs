@@ -1,8 +1,6 @@
 // The title screen (sound, leaderboard, haptic, share, back) and the saved progress across restarts and from an older version.
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Text.RegularExpressions;
 using fill;
 using Xunit;
 
@@ -10,21 +8,6 @@ namespace Game.Tests
 {
     public class TitleTest : GameTest
     {
-        const string Solve11 = "drag 3 3 3 4 1 4 1 3 2 3 2 2 3 2 3 1 1 1 1 2";
-        const string Solve12 = "drag 3 1 1 1 1 2 3 2 3 4 2 4 2 3 1 3 1 4";
-
-        static readonly string[] ToStage1 = { "wait 3", "tap Start", "wait 1", "tap Level 1", "wait 1" };
-
-        // The drag through every cell of the puzzle on screen, in the order its numbers give.
-        static string SolveShown(string screen)
-        {
-            var rows = screen.Substring(screen.LastIndexOf("puzzle:")).Split('\n').Skip(2)
-                .Select(l => Regex.Match(l, @"^\s*(\d+)\s(.*)$")).TakeWhile(m => m.Success).ToList();
-            var cells = rows.SelectMany(m => Regex.Matches(m.Groups[2].Value, @"(\d+|\.)[*+ ]?\s*").Select((c, i) => (c.Groups[1].Value, col: i + 1, row: int.Parse(m.Groups[1].Value))))
-                .Where(c => c.Item1 != ".").OrderBy(c => int.Parse(c.Item1));
-            return "drag " + string.Join(" ", cells.Select(c => $"{c.col} {c.row}"));
-        }
-
         static string Sounds(string output) => string.Join("|", output.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[audio]")));
 
         [Fact]
@@ -58,8 +41,8 @@ namespace Game.Tests
             ItemInfoObject.Instance.AddHintItem(2);
             ItemInfoObject.Instance.Save();
 
-            Launch("wait 3", "tap Leaderboard", "tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2", Solve11, "wait 2",
-                "tap Bonus", "wait 6", "tap Exit", "wait 1", "tap Next", "wait 2", "tap Hint", "wait 3", Solve12, "wait 3", "tap Home", "wait 2");
+            Launch("wait 3", "tap Leaderboard", "tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2", SolveStage1_1, "wait 2",
+                "tap Bonus", "wait 6", "tap Exit", "wait 1", "tap Next", "wait 2", "tap Hint", "wait 3", SolveStage1_2, "wait 3", "tap Home", "wait 2");
             var coins = ItemInfoObject.Instance.CoinItemCount;
             Assert.True(coins > 0);
             Run("tap Leaderboard");
@@ -68,7 +51,7 @@ namespace Game.Tests
 
             var shop = Launch("wait 3", "tap Shop", "wait 1", "screen");
             Assert.Contains($"[Close] Coins(<CoinIcon> \"{coins}\") \"2\"", shop);
-            var stages = Run(ToStage1.Skip(1).Prepend("tap Close").Append("screen").ToArray());
+            var stages = Run("tap Close", "tap Start", "wait 1", "tap Level 1", "wait 1", "screen");
             Assert.Contains("\"2 / 100\"", stages);
             Assert.Contains("[Stage \"1\" <Cleared> <Star>] [Stage \"2\" <Cleared> <Star>] [Stage \"3\" <Open>", stages);
             Assert.True(ApplicationInfoObject.Instance.InitialRewardBonusPlayed);
@@ -93,7 +76,7 @@ namespace Game.Tests
                 Assert.Contains("Title([Start] [Sound <SoundOn>] [Haptic <On>] [Shop] [Share])", title);
                 Assert.Contains("[Haptic <Off>]", Run("tap Haptic", "screen"));
                 Assert.False(PreferenceManager.EnableHapticFeedback);
-                Run("tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2", Solve11, "wait 2");
+                Run("tap Start", "wait 1", "tap Level 1", "wait 1", "tap 1", "wait 2", SolveStage1_1, "wait 2");
                 Assert.Contains("clear_stage_1_01", LogText);
                 Assert.DoesNotContain("[haptic]", LogText);
 
@@ -104,7 +87,7 @@ namespace Game.Tests
                 Assert.Contains("[Haptic <On>]", Run("tap Haptic", "screen"));
                 Assert.True(PreferenceManager.EnableHapticFeedback);
                 var stage = Run("tap Start", "wait 1", "tap Level 1", "wait 1", "tap 10", "wait 2", "screen");
-                var drag = SolveShown(stage);
+                var drag = Solve(stage);
                 var clear = Run(drag, "wait 3", "screen");
                 Assert.Contains("HintGetDialog", clear);
                 var panels = (drag.Split(' ').Length - 1) / 2;
