@@ -205,7 +205,7 @@ namespace Player
             // Each hint connector shown (HintRoute), as its panel > the panel on the side it leads to.
             var joins = ps.Where(p => On(p, "objHintRouteContainer")).OrderBy(p => p.OrderNum).Select(p =>
             {
-                var at = ((GameObject)typeof(Panel).GetField("objHintRouteContainer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p)).transform.localPosition;
+                var at = Part(p, "objHintRouteContainer").transform.localPosition;
                 var q = ps.FirstOrDefault(n => at.y != 0 ? X(n) == X(p) && Y(n) == Y(p) + Math.Sign(at.y) : Y(n) == Y(p) && X(n) == X(p) + Math.Sign(at.x));
                 return $"{p.OrderNum}>{q?.OrderNum}";
             }).ToList();
@@ -273,7 +273,9 @@ namespace Player
 
         static int Y(Panel p) => Mathf.RoundToInt(p.transform.position.y);
 
-        static bool On(Panel p, string field) => ((GameObject)typeof(Panel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p)).activeSelf;
+        static GameObject Part(Panel p, string field) => (GameObject)typeof(Panel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p);
+
+        static bool On(Panel p, string field) => Part(p, field).activeSelf;
 
         static IEnumerable<Transform> Kids(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
 
