@@ -40,8 +40,7 @@ public class ApplicationInfoObject : ISerializationCallbackReceiver
     /// </summary>
     public void OnBeforeSerialize()
     {
-        // Written with the invariant culture while the parse below uses the current culture, so
-        // the text only round-trips when both cultures read it the same way.
+        // Written with the invariant culture, and read back with it below.
         installDateTimeString = installDateTime.ToString(CultureInfo.InvariantCulture);
     }
 
@@ -55,7 +54,7 @@ public class ApplicationInfoObject : ISerializationCallbackReceiver
         // then keeps default(DateTime), which ExistInstallDateTime reads as "not recorded".
         if (installDateTimeString != null)
         {
-            installDateTime = DateTime.Parse(installDateTimeString);
+            installDateTime = DateTime.Parse(installDateTimeString, CultureInfo.InvariantCulture);
         }
     }
 
@@ -308,8 +307,12 @@ public class ApplicationInfoObject : ISerializationCallbackReceiver
                     // so Instance never returns null.
                     instance = PlayerPrefsSerializer.GetData<ApplicationInfoObject>(SaveKey);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    // An unreadable save is logged and kept under another key, so the fresh
+                    // instance's first Save does not destroy it.
+                    UnityEngine.Debug.LogException(e);
+                    PlayerPrefs.SetString(SaveKey + ".Unreadable", PlayerPrefs.GetString(SaveKey));
                 }
                 finally
                 {

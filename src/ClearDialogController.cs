@@ -271,11 +271,11 @@ public class ClearDialogController : MonoBehaviour {
         var delay = TimeSpan.FromSeconds(0.4f);
         (from _ in Observable.Timer(delay)
             select _).Subscribe(_ => {
-                // Loops forever with a 2 s gap between 15° shakes; OnDestroy kills it because the
+                // Loops forever with a 2 s wait before each 15° shake; OnDestroy kills it because the
                 // timer's AddTo does not own the tween.
                 tween = DOTween.Sequence()
                     .Append(rewardBonusButton.transform.DOShakeRotation(0.2f, new Vector3(0f, 0f, 15f), 8, 90f, true))
-                    .SetDelay(2f)
+                    .PrependInterval(2f)
                     .SetLoops(-1);
             }
         ).AddTo(this);

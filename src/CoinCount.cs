@@ -17,6 +17,8 @@ public class CoinCount : MonoBehaviour
     // コイン獲得演出
     private readonly Ease easing = Ease.OutCubic;
     private bool enable = true;
+    // 演出前のテキストのY座標
+    private float baseAnchoredPosY;
 
     public bool Enable
     {
@@ -29,6 +31,7 @@ public class CoinCount : MonoBehaviour
         ItemInfoObject itemInfoObject = ItemInfoObject.Instance;
         // 現在のコイン個数を取得して表示
         text.text = itemInfoObject.CoinItemCount.ToString();
+        baseAnchoredPosY = (text.transform as RectTransform).GetAnchoredPosY();
         // イベント登録
         itemInfoObject.OnCoinCountChange += OnCoinCountChange;
     }
@@ -63,7 +66,7 @@ public class CoinCount : MonoBehaviour
     private void AnimateCountText(int before, int after, float delay = 0.6f)
     {
         RectTransform rectTransform = text.transform as RectTransform;
-        float anchoredPosY = rectTransform.GetAnchoredPosY();
+        float anchoredPosY = baseAnchoredPosY;
         // テキストをパタパタ変化させる演出
         DOTween.To(() => before, tweenValue =>
         {

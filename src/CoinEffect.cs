@@ -83,7 +83,6 @@ public class CoinEffect : MonoBehaviour
             var convergence = rectTransform.DOAnchorPos(destPosition, convergenceDuration)
                 .SetEase(convergenceEasing).SetDelay(convergenceDelay + i * step).SetRecyclable().OnComplete(() =>
                 {
-                    coinObjectPool.Return(coin);
                     audioManager.PlaySE(SE.se_get_coins);
                 });
             mySequence.Append(convergence);

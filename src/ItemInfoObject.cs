@@ -157,8 +157,12 @@ public class ItemInfoObject
                         };
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    // An unreadable save is logged and kept under another key, so the fresh
+                    // instance's first Save does not destroy it.
+                    UnityEngine.Debug.LogException(e);
+                    PlayerPrefs.SetString(SaveKey + ".Unreadable", PlayerPrefs.GetString(SaveKey));
                 }
                 finally
                 {
@@ -217,16 +221,8 @@ public class ItemInfoObject
     /// <param name="count"></param>
     public void AddHintItem(int count)
     {
-        // The setter already raises OnHintCountChange for a non-negative result, so listeners can
-        // be called twice per add.
-        var before = HintItemCount;
-
+        // The setter raises OnHintCountChange for a non-negative result.
         HintItemCount = HintItemCount + count;
-
-        if (null != OnHintCountChange)
-        {
-            OnHintCountChange.Invoke(new IntPair(before, HintItemCount));
-        }
     }
 
     /// <summary>
@@ -234,15 +230,8 @@ public class ItemInfoObject
     /// </summary>
     public void ConsumeHintItem()
     {
-        var before = HintItemCount;
-
-        // Going below zero is clamped to 0 by the setter.
+        // Going below zero is clamped to 0 by the setter, which raises OnHintCountChange otherwise.
         HintItemCount--;
-
-        if (null != OnHintCountChange)
-        {
-            OnHintCountChange.Invoke(new IntPair(before, HintItemCount));
-        }
     }
 
     public static readonly int CoinCountForOneHint = 200;

@@ -15,13 +15,12 @@ public class LevelSelectScrollView : MonoBehaviour
     [SerializeField] private RectTransform scrollContent;
     [SerializeField] private LevelSelectButton levelSelectButtonPrefab;
     /// <summary>
-    /// Filled in Start. OnCellClickAsObservable merges only the buttons that exist at the time it
-    /// is called, so a subscriber before this Start runs gets an empty stream.
+    /// Filled in Awake, which runs before any Start, so the controller's Start can merge the buttons.
     /// </summary>
     private List<IObservable<LevelSelectButton>> buttonObservables;
     private List<LevelSelectButton> levelSelectButtons;
 
-    private void Start()
+    private void Awake()
     {
         this.buttonObservables = new List<IObservable<LevelSelectButton>>();
         this.levelSelectButtons = new List<LevelSelectButton>();
@@ -60,7 +59,7 @@ public class LevelSelectScrollView : MonoBehaviour
             return;
         }
 
-        // Guards against a resume event arriving before Start has built the buttons.
+        // Guards against a resume event arriving before Awake has built the buttons.
         if (levelSelectButtons == null)
         {
             return;

@@ -80,6 +80,7 @@ public class ModuleInitializer : MonoBehaviour
                 isOutSideEEA = code == 2;
             }
         }
+        webRequest.Dispose();
 
         if (isOutSideEEA)
         {

@@ -36,6 +36,12 @@ public class NativeLoadingView : MonoBehaviour
         if (jFrameLayout == null)
         {
             jActivity.Call ("runOnUiThread", new AndroidJavaRunnable(()=>{
+                // A second show queued before this one ran finds the overlay made and only shows it.
+                if (jFrameLayout != null)
+                {
+                    jFrameLayout.Call("setVisibility", viewVisible);
+                    return;
+                }
                 float scale = Belravio.NativeUtilsPlugin.GetWidth() / 15f;
                 jFrameLayout = new AndroidJavaObject ("android.widget.FrameLayout", jActivity);
 

@@ -9,16 +9,16 @@ public class PlatformDependValue<T>
         isIPad = SystemInfo.deviceModel.Contains("iPad");
     }
 
-    public PlatformDependValue(T iosValue, T androidValue)
+    public PlatformDependValue(T androidValue, T iosValue)
     {
         IOSValue = iosValue;
         AndroidValue = androidValue;
     }
 
     /// <summary>
-    /// ipadValue is only stored here; Current never reads it.
+    /// On an iPad Current reads ipadValue in place of iosValue.
     /// </summary>
-    public PlatformDependValue(T iosValue, T androidValue, T ipadValue)
+    public PlatformDependValue(T androidValue, T iosValue, T ipadValue)
     {
         IOSValue = iosValue;
         AndroidValue = androidValue;
@@ -26,13 +26,17 @@ public class PlatformDependValue<T>
     }
 
     /// <summary>
-    /// Returns AndroidValue on every platform, including iOS and iPad.
+    /// IOSValue on iOS (IPadOnlyValue on an iPad, where one is given), AndroidValue elsewhere.
     /// </summary>
     public T Current
     {
         get
         {
+            #if UNITY_IOS
+            return isIPad && IPadOnlyValue != null ? IPadOnlyValue : IOSValue;
+            #else
             return AndroidValue;
+            #endif
         }
     }
 

@@ -15,7 +15,7 @@ public static class TimerFlag
         [SerializeField]
         private double intervalTimeSec;
         [SerializeField]
-        private double consumeTimeSec = double.PositiveInfinity;
+        private double consumeTimeSec = double.NegativeInfinity;
         [SerializeField]
         private bool value = true;
 
@@ -42,7 +42,7 @@ public static class TimerFlag
 
         public bool IsConsumable(double utcNowtimeSec)
         {
-            return this.consumeTimeSec - utcNowtimeSec > this.intervalTimeSec;
+            return utcNowtimeSec - this.consumeTimeSec > this.intervalTimeSec;
         }
     }
 
@@ -124,7 +124,7 @@ public static class TimerFlag
             return;
         }
         FlagList().Clear();
-        Save();
+        PlayerPrefs.DeleteKey(SaveKey);
     }
 
     public static bool IsRegistered(string key)

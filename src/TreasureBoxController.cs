@@ -134,13 +134,14 @@ public class TreasureBoxController : MonoBehaviour {
             delayTime = delayTime + delayInterval;
         });
 
-        // The repeat loop below shares delayTime, so it is reset first. The first shake is
-        // staggered at 0.0s, 0.2s and 0.4s.
+        // The repeat loop below shares delayTime and resets it on each tick, so every round of
+        // shakes is staggered at 0.0s, 0.2s and 0.4s.
         delayTime = 0.0f;
         delayInterval = 0.2f;
 
         // AddTo ties this loop to the component, so destroying the dialog ends it.
         repeatDisposable = Observable.Interval(System.TimeSpan.FromSeconds(2)).Subscribe(_ => {
+            delayTime = 0.0f;
             EachBox(box => {
                 box.Animate(delayTime);
                 delayTime = delayTime + delayInterval;

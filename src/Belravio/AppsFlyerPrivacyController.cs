@@ -16,7 +16,7 @@ namespace Belravio
         
         public void SetPrivacyStatus(PrivacyStatus status)
         {
-#if !UNITY_IOS || UNITY_EDITOR
+#if UNITY_ANDROID && !UNITY_EDITOR
             var jCurrentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
             var jAppsFlyerLib = new AndroidJavaClass("com.appsflyer.AppsFlyerLib").CallStatic<AndroidJavaObject>("getInstance");
             jAppsFlyerLib.Call("stopTracking", status != PrivacyStatus.Allowed, jCurrentActivity);

@@ -16,7 +16,7 @@ namespace Belravio
         
         public void SetPrivacyStatus(PrivacyStatus status)
         {
-#if !UNITY_IOS || UNITY_EDITOR
+#if UNITY_ANDROID && !UNITY_EDITOR
             var jFirebaseMessaging = new AndroidJavaClass("com.google.firebase.messaging.FirebaseMessaging")
                 .CallStatic<AndroidJavaObject>("getInstance");
             jFirebaseMessaging.Call("setAutoInitEnabled", status != PrivacyStatus.Rejected);

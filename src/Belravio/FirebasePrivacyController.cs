@@ -16,7 +16,7 @@ namespace Belravio
         
         public void SetPrivacyStatus(PrivacyStatus status)
         {
-#if !UNITY_IOS || UNITY_EDITOR
+#if UNITY_ANDROID && !UNITY_EDITOR
             var jCurrentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
             var jFirebaseAnalyticsClass = new AndroidJavaClass("com.google.firebase.analytics.FirebaseAnalytics");
             var jFirebaseAnalytics = jFirebaseAnalyticsClass.CallStatic<AndroidJavaObject>("getInstance", jCurrentActivity);

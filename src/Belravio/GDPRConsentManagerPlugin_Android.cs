@@ -36,7 +36,9 @@ namespace Belravio
 
         ~GDPRConsentManagerPlugin_Android()
         {
-            GameObject.Destroy(this.gameObject);
+            // The finalizer runs off the Unity thread, so the destroy is queued onto it.
+            var obj = this.gameObject;
+            this.behaviour.RunOnUnityThread(() => GameObject.Destroy(obj));
         }
 
         public void GetEEAStatus(Action<EEAStatus> callback)

@@ -39,9 +39,9 @@ namespace Belravio
 
         public GDPRConsentManagerPlugin_iOS()
         {
-            // The handle keeps this object alive while native code holds it, so the finalizer
-            // cannot run until the handle is freed.
-            this.csInstancePtr = (IntPtr)GCHandle.Alloc(this);
+            // The handle is weak, so it does not keep this object alive; once the owner drops it
+            // the finalizer runs and frees the handle and the native manager.
+            this.csInstancePtr = (IntPtr)GCHandle.Alloc(this, GCHandleType.Weak);
             this.objcInstancePtr = _belravio_gdpr_createManager();
         }
 
@@ -64,9 +64,11 @@ namespace Belravio
         {
             var instancePtr = (GCHandle)csInstancePtr;
             var target = instancePtr.Target as GDPRConsentManagerPlugin_iOS;
-            // Runs every completion queued since the last close, then empties the list.
-            target.onCompleteActions.ForEach(a => a());
+            // Empties the list, then runs every completion queued since the last close, so one that
+            // opens the dialog again keeps its new completion for the next close.
+            var actions = new List<Action>(target.onCompleteActions);
             target.onCompleteActions.Clear();
+            actions.ForEach(a => a());
         }
 
         ~GDPRConsentManagerPlugin_iOS()

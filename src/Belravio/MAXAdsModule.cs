@@ -138,16 +138,6 @@ namespace Belravio
                 }
             };
 
-            // This second OnAdOpening subscription means every banner opening reaches the parent
-            // listener twice.
-            plugin.BannerAdListener.OnAdOpening += (category) =>
-            {
-                if (parentBannerAdListener != null)
-                {
-                    parentBannerAdListener.InvokeAdOpening(category);
-                }
-            };
-
             plugin.BannerAdListener.OnAdClosed += (category) =>
             {
                 if (parentBannerAdListener != null)

@@ -45,9 +45,16 @@ namespace Belravio
                 }
 
                 // Actions run while the lock is held, so an action that queues more work from
-                // another thread blocks until the whole batch is done.
-                actionList.ForEach((a) => a());
-                actionList.Clear();
+                // another thread blocks until the whole batch is done. The batch is cleared even
+                // when an action throws, so no action runs twice.
+                try
+                {
+                    actionList.ForEach((a) => a());
+                }
+                finally
+                {
+                    actionList.Clear();
+                }
             }
         }
 

@@ -466,8 +466,13 @@ namespace fill
 			// read now.
 			var level = GameManager.Instance.PlayStageLevel;
 			var stage = GameManager.Instance.PlayStageNumber;
-			// Drops the handlers from the last interstitial so each show is logged once.
+			// Drops the handlers from the last interstitial so each show is logged once; they are
+			// dropped too when this one closes, as the next scene may show later interstitials.
 			stageClearDisposable.Clear();
+			ObservableMoPub.OnInterstitialDismissedAsObservable()
+				.Subscribe(adUnitId => stageClearDisposable.Clear())
+				.AddTo(stageClearDisposable)
+			;
 			// mopub: ads.impressions
 			ObservableMoPub.OnInterstitialShownAsObservable()
 				.Subscribe(adUnitId => {

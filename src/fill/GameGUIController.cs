@@ -93,6 +93,9 @@ namespace fill
 				switch (state)
 				{
 				case HintButtonController.State.HintFinger:
+					if (!GameController.Instance.IsEnableGUI()) {
+						break;
+					}
 					if (countHint <= 0) {
 						AudioManager.Instance.PlaySE(SE.se_button_no_hint);
 						return;

@@ -48,20 +48,23 @@ namespace fill
 
         public static void ShowLeaderboard()
         {
-            AuthenticateGameService();
-            Social.ShowLeaderboardUI();
+            AuthenticateGameService(Social.ShowLeaderboardUI);
         }
 
         public static void ShowAchievement()
         {
-            AuthenticateGameService();
-            Social.ShowAchievementsUI();
+            AuthenticateGameService(Social.ShowAchievementsUI);
         }
 
-        //GPGへの認証(Credentialのみ)
-        private static void AuthenticateGameService()
+        //GPGへの認証(Credentialのみ)。認証済みなら、または認証が済んでから onAuthenticated を呼ぶ
+        private static void AuthenticateGameService(Action onAuthenticated)
         {
-            Authenticate(b => { });
+            if (Social.localUser.authenticated)
+            {
+                onAuthenticated();
+                return;
+            }
+            Authenticate(success => { if (success) onAuthenticated(); });
         }
 
         public static void SubmitLeaderboardCompleteCount()

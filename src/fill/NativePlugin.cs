@@ -48,7 +48,7 @@ namespace fill
         public static void PostShare (string message, string imageURL)
         {
             #if UNITY_IOS
-            _postShare(message, null);
+            _postShare(message, imageURL);
             #elif UNITY_ANDROID
             using (var unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
                 using (var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {

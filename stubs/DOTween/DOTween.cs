@@ -125,6 +125,13 @@ namespace DG.Tweening
             duration = Math.Max(duration, at + t.Full);
         }
 
+        // Moves every item later by the interval (PrependInterval).
+        internal void Shift(float interval)
+        {
+            for (var i = 0; i < items.Count; i++) items[i] = (items[i].tween, items[i].at + interval);
+            duration += interval;
+        }
+
         internal override bool Dead => items.Exists(i => i.tween.Dead);
         internal override void Startup() { }
 
@@ -207,6 +214,12 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             s.Insert(t, s.duration);
+            return s;
+        }
+
+        public static Sequence PrependInterval(this Sequence s, float interval)
+        {
+            s.Shift(interval);
             return s;
         }
     }

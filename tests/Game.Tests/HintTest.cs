@@ -56,7 +56,10 @@ namespace Game.Tests
             Assert.Contains("\"Level 1 - 5\"", start);
             Assert.Contains("[Hint <HintIcon> <Badge>]", start);
 
+            var changes = new System.Collections.Generic.List<string>();
+            ItemInfoObject.Instance.OnHintCountChange += change => changes.Add(change.ToString());
             var first = Run("tap Hint", "wait 1", "screen", "log");
+            Assert.Equal(new[] { "Before: 3, After: 2" }, changes);
             Assert.Equal(new[] { 2, 3, 4, 5, 6 }, Marked(first));
             Assert.EndsWith("[audio] se se_select\n[audio] se se_button_hint\n[analytics] use_hint day=0 stage_name=1_5", LastLog(first));
             var second = Run("tap Hint", "wait 1", "screen");

@@ -31,9 +31,12 @@ namespace Game.Tests
             Assert.Contains("Coins(<CoinIcon> \"100\")", movie);
             Assert.Contains("[analytics] ad_watched_reward_movie_hint day=0\n", movie.Replace("\r", ""));
             Assert.Contains("se se_get_coins", movie);
+            // each coin of the effect is its own: a second video's 80 coins are 80 objects
+            Assert.Contains("CoinEffect(Particles(<Coin> ×80))", Run("tap MovieHint", "wait 0.3", "screen"));
+            Assert.Contains("Coins(<CoinIcon> \"200\")", Run("wait 2", "screen"));
 
             Assert.DoesNotContain("ShopDialog:", Run("tap Close", "wait 1", "screen"));
-            Assert.Equal(100, ItemInfoObject.Instance.FreeCoinCount);
+            Assert.Equal(200, ItemInfoObject.Instance.FreeCoinCount);
 
             // from the game's coin counter: the game pauses under the shop and goes on when it closes
             Run(ToStage(1));

@@ -1,5 +1,6 @@
 // What runs at the start (location check, ad SDK, consent, analytics) and the stage-clear interstitial's gates.
 using System;
+using System.Globalization;
 using System.Linq;
 using fill;
 using UnityEngine;
@@ -55,14 +56,35 @@ namespace Game.Tests
             var app = ApplicationInfoObject.Instance;
             Assert.Equal((int)MoPubBase.Consent.Status.Consented, app.ConsentStatus);
             Assert.Equal(new[] { "4.3.0" }, app.UpdateInfoHistory);
-            app.RecordInstallDateTime(DateTime.Now.AddDays(-3));
+            // installed on the 20th of last month, read back on a device that writes the day first
+            var installed = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(-1).AddDays(19);
+            app.RecordInstallDateTime(installed);
             app.Save();
-
-            // a later launch with the consent saved: no location request, no dialog, analytics at once
-            Launch("wait 3");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                // a later launch with the consent saved: no location request, no dialog, analytics at once
+                Launch("wait 3");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(0, Count("[web]"));
             Assert.Equal(0, Count("ConsentDialog"));
-            InOrder("[mopub] InitializeSdk", "[mopub] Banner Show", "[analytics] launch day=3");
+            InOrder("[mopub] InitializeSdk", "[mopub] Banner Show", "[analytics] launch day=" + (DateTime.Today - installed).Days);
+        }
+
+        [Fact]
+        public void UnreadableSavesAreLoggedAndKeptAside()
+        {
+            var keys = new[] { "ItemInfoObject.Singleton", "StageClearInfo.Singleton", "ApplicationInfoObject.Singleton" };
+            Engine.Reset(); // no scene of an earlier test left to read the saves as it closes
+            foreach (var key in keys) PlayerPrefs.SetString(key, "not a save");
+            Launch("wait 3", "tap Start", "wait 1");
+            Assert.Equal(3, Count("[exception]"));
+            foreach (var key in keys) Assert.Equal("not a save", PlayerPrefs.GetString(key + ".Unreadable"));
         }
 
         [Fact]
@@ -100,7 +122,7 @@ namespace Game.Tests
             // the tenth clear, long after the SDK's start: shown, and logged with the stage cleared
             Solve();
             Run("tap OK", "wait 1", "tap Next", "wait 1");
-            Assert.Equal(1, Count("[mopub] ShowInterstitialAd YOUR_IOS_INTERSTITIAL_AD_UNIT_ID"));
+            Assert.Equal(1, Count("[mopub] ShowInterstitialAd YOUR_ANDROID_INTERSTITIAL_AD_UNIT_ID"));
             Assert.Equal(1, Count(Shown("1_10")));
 
             // 120 s must pass since the last one
@@ -112,6 +134,23 @@ namespace Game.Tests
             Assert.Equal(2, Count("ShowInterstitialAd"));
             Assert.Equal(1, Count(Shown("1_12")));
             Assert.Equal(0, Count("not loaded"));
+        }
+
+        [Fact]
+        public void InterstitialOfTheLastStageOfALevelIsNotLoggedAgainInTheNextLevel()
+        {
+            Seed(99);
+            Launch(ToStage(100));
+            Solve();
+            Run("tap OK", "wait 120", "tap Next", "wait 1");
+            Assert.Equal(1, Count(Shown("1_100")));
+
+            Run("tap 1", "wait 2");
+            Solve();
+            Run("wait 120", "tap Next", "wait 1");
+            Assert.Equal(2, Count("ShowInterstitialAd"));
+            Assert.Equal(1, Count(Shown("2_1")));
+            Assert.Equal(1, Count(Shown("1_100")));
         }
 
         [Fact]
