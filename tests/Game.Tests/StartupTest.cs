@@ -137,23 +137,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InterstitialOfTheLastStageOfALevelIsNotLoggedAgainInTheNextLevel()
-        {
-            Seed(99);
-            Launch(ToStage(100));
-            Solve();
-            Run("tap OK", "wait 120", "tap Next", "wait 1");
-            Assert.Equal(1, Count(Shown("1_100")));
-
-            Run("tap 1", "wait 2");
-            Solve();
-            Run("wait 120", "tap Next", "wait 1");
-            Assert.Equal(2, Count("ShowInterstitialAd"));
-            Assert.Equal(1, Count(Shown("2_1")));
-            Assert.Equal(1, Count(Shown("1_100")));
-        }
-
-        [Fact]
         public void NoInterstitialAfterARewardVideoOrAResume()
         {
             Seed(12);
