@@ -307,12 +307,8 @@ public class ApplicationInfoObject : ISerializationCallbackReceiver
                     // so Instance never returns null.
                     instance = PlayerPrefsSerializer.GetData<ApplicationInfoObject>(SaveKey);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    // An unreadable save is logged and kept under another key, so the fresh
-                    // instance's first Save does not destroy it.
-                    UnityEngine.Debug.LogException(e);
-                    PlayerPrefs.SetString(SaveKey + ".Unreadable", PlayerPrefs.GetString(SaveKey));
                 }
                 finally
                 {

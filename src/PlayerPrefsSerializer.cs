@@ -6,9 +6,17 @@ public static class PlayerPrefsSerializer
 {
     public static T GetData<T>(string key)
     {
-        var json = PlayerPrefs.GetString(key);
+        try
+        {
+            var json = PlayerPrefs.GetString(key);
 
-        return JsonUtility.FromJson<T>(json);
+            return JsonUtility.FromJson<T>(json);
+        }
+        catch (Exception e)
+        {
+            KeepUnreadable(key, e);
+            throw;
+        }
     }
 
     /// <summary>
@@ -35,9 +43,27 @@ public static class PlayerPrefsSerializer
 
     public static T GetEncryptData<T>(string key)
     {
-        var json = CryptPlayerPrefs.GetString(key, string.Empty);
+        try
+        {
+            var json = CryptPlayerPrefs.GetString(key, string.Empty);
 
-        return JsonUtility.FromJson<T>(json);
+            return JsonUtility.FromJson<T>(json);
+        }
+        catch (Exception e)
+        {
+            KeepUnreadable(key, e);
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// An unreadable save is logged and kept under another key, so the fresh instance that a
+    /// caller makes in its place does not destroy it with its first save.
+    /// </summary>
+    static void KeepUnreadable(string key, Exception e)
+    {
+        Debug.LogException(e);
+        PlayerPrefs.SetString(key + ".Unreadable", PlayerPrefs.GetString(key));
     }
 
     /// <summary>

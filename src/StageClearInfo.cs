@@ -37,12 +37,8 @@ public class StageClearInfo
                         instance.clearedStages.UnionWith(memento.ClearedStages);
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    // An unreadable save is logged and kept under another key, so the fresh
-                    // instance's first Save does not destroy it.
-                    UnityEngine.Debug.LogException(e);
-                    UnityEngine.PlayerPrefs.SetString(SaveKey + ".Unreadable", UnityEngine.PlayerPrefs.GetString(SaveKey));
                 }
             }
 
